@@ -11,7 +11,7 @@ public class Level
 
     const string Commands = "commands: hold KEYS (A D W E Q) | press KEY | mouse X Y | release | wait N";
 
-    public readonly GameObject player, circle, box, door, button, mainCamera, cameraTarget, spawn;
+    public readonly GameObject player, circle, box, door, button, mainCamera, cameraTarget;
 
     /// <summary>The layout is in the README.</summary>
     public Level()
@@ -27,7 +27,7 @@ public class Level
         button.AddComponent<Animator>();
         Add<Button>(button, ("interact_layer", Mask(Movable)), ("connected_obj", door));
 
-        spawn = new GameObject("Spawn Point");
+        var spawn = new GameObject("Spawn Point");
         spawn.transform.position = new Vector3(0, .5f, 0);
         player = Block("Player", 0, spawn.transform.position, new Vector2(1, 1));
         player.tag = "Player";
