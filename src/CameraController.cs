@@ -29,6 +29,8 @@ public class CameraController : MonoBehaviour
                 // from the first frame on.
                 currentPos = targetPos;
                 yield return null;
+                // A newer transition to another target has taken the camera.
+                if (currentPos != targetPos) yield break;
             }
 
             transform.position = targetPos.position;

@@ -18,8 +18,7 @@ public class CameraTriggerBox : MonoBehaviour
     {
         if (collision.CompareTag("Player"))
         {
-            // Each entry starts a new coroutine; two running at once for different targets both
-            // write the camera position.
+            // Each entry starts a new coroutine; one for another target ends the running one.
             StartCoroutine(cc.MoveToPos(target_pos, this.transitionDuration));
         }
     }

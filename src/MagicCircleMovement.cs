@@ -174,6 +174,7 @@ public class MagicCircleMovement : MonoBehaviour
         // reaches 1 in about 0.084 seconds.
         Time.timeScale += 10f * Time.unscaledDeltaTime;
         Time.timeScale = Mathf.Clamp(Time.timeScale, 0f, 1f);
+        Time.fixedDeltaTime = Time.timeScale * .02f;
         pc.disableMovement = false;
     }
 

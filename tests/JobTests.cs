@@ -93,6 +93,7 @@ public class JobTests
         Run("release", "wait 40");
         Near(level.circle, -5, 3);
         Assert.Equal(1, Time.timeScale);
+        Assert.Equal(.02f, Time.fixedDeltaTime);
     }
 
     [Fact]
@@ -162,7 +163,7 @@ public class JobTests
         Run("mouse 1050 650", "wait 2", "release", "wait 40", "press Q", "hold D", "wait 65");
         var effect = Assert.Single(level.effects);
         Assert.True(effect.activeSelf);
-        Near(effect, 9, .5f, .1f);
+        Near(effect, 9.1f, .5f, .1f);
         Near(level.player, 0, .5f, .2f);
         Near(level.box, 2.5f, 4);
     }
